@@ -108,7 +108,7 @@ public class LevelManager : MonoBehaviour
         MP mp = player.GetComponent<MP>();
         heal.health = data.player_currHealth;
         heal.maxHealth = data.player_maxHealth;
-        pController._damage = data.damage;
+        pController.sword.damage = pController.damage = data.damage;
         mp.health = data.mp;
         GameObject king = GameObject.FindGameObjectWithTag("King");
         king.GetComponent<Health>().health = data.king_currHealth;
