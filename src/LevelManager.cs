@@ -146,6 +146,7 @@ public class LevelManager : MonoBehaviour
         if (numLevel == transform.childCount && isLevelFinished){
             isLevelFinished = false;
             gameIsWin = true;
+            winMenu.SetActive(true);
         }
     }
 
