@@ -17,11 +17,10 @@ public abstract class SceneTest
         Application.persistentDataPath = dataPath;
     }
 
-    protected static GameObject Make(string name, Vector3 position, string tag = "Untagged", Transform parent = null)
+    protected static GameObject Make(string name, Vector3 position, string tag = "Untagged")
     {
         var made = new GameObject(name) { tag = tag };
         made.transform.position = position;
-        made.transform.parent = parent;
         return made;
     }
 
