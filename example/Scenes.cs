@@ -146,7 +146,7 @@ public static class Scenes
             Level level = Make("Level " + (i + 1), parent: game.transform, active: false).AddComponent<Level>();
             level.soldiersCount = 5;
             level.levelHP = 60 + 20 * i;
-            level.boss_num = i - (levelCount - 2) >= 0 ? i - (levelCount - 2) : -1;
+            level.boss_num = System.Math.Max(i - (levelCount - 2), -1);
         }
     }
 }
