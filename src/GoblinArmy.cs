@@ -16,7 +16,7 @@ public static GoblinArmy instance = null;
         {
             instance = this;
         } 
-        else if (instance == this){
+        else if (instance != this){
             Destroy(gameObject);
         }
         DontDestroyOnLoad(gameObject);

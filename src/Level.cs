@@ -141,15 +141,15 @@ public class Level : MonoBehaviour
             
         }
         else{
-            // Keeps drawing random enemies until levelHP is exactly zero, and levelHP itself is
+            // Keeps drawing random enemies until levelHP is below minHP, and levelHP itself is
             // consumed. Until more than levelMinCount enemies exist, a pick is taken only if the
-            // remaining hp still covers the remaining minimum at minHP each. With minCount 3,
-            // minHP 10 and levelHP 60, a first pick of 50 is refused because 10 < 20.
-            while (levelHP > 0)
+            // remaining hp still covers the remaining minimum at minHP each, or could never cover it.
+            // With minCount 3, minHP 10 and levelHP 60, a first pick of 50 is refused because 10 < 20.
+            while (levelHP >= minHP)
             {
                 enemyInd = Random.Range(0, levelManager.enemiesPrefab.Count);
                 enemiesHP = levelManager.enemyMaxHealth[enemyInd];
-                if (countEnemies > levelMinCount || (levelHP - enemiesHP >= (levelMinCount - countEnemies - 1)*minHP ))
+                if (countEnemies > levelMinCount || (levelHP - enemiesHP >= (levelMinCount - countEnemies - 1)*minHP ) || levelHP < (levelMinCount - countEnemies)*minHP)
                 {
                     if (levelHP - enemiesHP >= 0)
                     {

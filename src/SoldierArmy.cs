@@ -13,7 +13,7 @@ public static SoldierArmy instance = null;
     {
         if (instance == null){
             instance = this;
-        } else if (instance == this){
+        } else if (instance != this){
             Destroy(gameObject);
         }
         DontDestroyOnLoad(gameObject);

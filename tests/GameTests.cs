@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -97,7 +98,6 @@ public class GameTests : SceneTest
         SceneManager.LoadScene(1);
         Frames(3);
         SaveSystem.SaveLevel(1);
-        Engine.Clear();
         LevelManager.numLevel = 0;
         SceneManager.LoadScene(0);
         Engine.Frame();
@@ -120,6 +120,19 @@ public class GameTests : SceneTest
         Assert.True(click.isPlaying);
         Assert.Equal(1, LevelManager.numLevel);
         Assert.True(Scenes.game != null);
+        // The armies kept from the first game stay; the new scene's copy goes.
+        Engine.Frame();
+        Assert.Same(GoblinArmy.instance.gameObject, GameObject.FindGameObjectsWithTag("AIEnemies").Single());
+    }
+
+    [Fact]
+    public void ALevelSpawnsWhatFitsItsHpEvenBelowItsMinimumCount()
+    {
+        SceneManager.LoadScene(1);
+        Scenes.game.transform.GetChild(0).GetComponent<Level>().levelHP = 15;
+        // The spawn loop could spin forever, so the frames run aside under a time limit.
+        Assert.True(Task.Run(() => Until(() => Spawned(1))).Wait(TimeSpan.FromSeconds(10)));
+        Assert.Equal(10, GoblinArmy.instance.allies.Keys.Single().GetComponent<Health>().maxHealth);
     }
 
     [Fact]
