@@ -24,7 +24,7 @@ public class RaysToCamera : MonoBehaviour
 
     /// <summary>
     /// Keeps the camera from passing through geometry. It casts from this object toward the camera.
-    /// A hit on Objects puts the camera dist beyond the hit point, a Floor hit puts it on the
+    /// A hit on Objects puts the camera dist short of the hit point, a Floor hit puts it on the
     /// floor, and otherwise it sits range away. Ray normalises direction, so dist and range are
     /// world units.
     /// </summary>
@@ -35,7 +35,7 @@ public class RaysToCamera : MonoBehaviour
 
         if (Physics.Raycast(shootRay, out shootHit, range, layerObjects))
         {
-            newVec = shootHit.point + (shootRay.direction * dist);
+            newVec = shootHit.point - (shootRay.direction * dist);
             new_pos = newVec;
         }
         else if (Physics.Raycast(shootRay, out shootHit, range, layerFloor))

@@ -128,7 +128,7 @@ public class ScriptTests : SceneTest
         Assert.Equal(-1.5, camera.position.z, 3);
         Box("Objects", -2.5f);
         Engine.Frame();
-        Assert.Equal(-2.3, camera.position.z, 3);
+        Assert.Equal(-1.7, camera.position.z, 3);
     }
 
     [Fact]
