@@ -29,6 +29,7 @@ public class SaveSystem : MonoBehaviour
         string path = Application.persistentDataPath + "/privacy.fun";
         if (File.Exists(path) == false){
             FileStream fs = System.IO.File.Create(path);
+            fs.Close();
         }
     }
 
