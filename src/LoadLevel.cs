@@ -7,7 +7,7 @@ public class LoadLevel : MonoBehaviour
     public int levelNum;
 
     MenuLevelsManager menuLevelsManager;
-    bool isLeveOpen;
+    bool isLevelOpen;
 
     // Start is called before the first frame update
     void Start()
@@ -17,17 +17,16 @@ public class LoadLevel : MonoBehaviour
         // The same path format as SaveSystem.SaveLevel. A level is unlocked exactly when its save
         // file exists.
         string path = Application.persistentDataPath + "/level_" + levelNum + ".fun";
-        isLeveOpen = System.IO.File.Exists(path);
-        LevelButtonSettings(isLeveOpen);
+        isLevelOpen = System.IO.File.Exists(path);
+        LevelButtonSettings(isLevelOpen);
     }
 
     private void LevelButtonSettings(bool isOpened)
     {
-        GameObject thisObject = this.gameObject;
-        UITexture uTexture = thisObject.GetComponentInChildren<UITexture>();
-        thisObject.GetComponentInChildren<UIButtonColor>().enabled = isOpened;
+        UITexture uTexture = GetComponentInChildren<UITexture>();
+        GetComponentInChildren<UIButtonColor>().enabled = isOpened;
         // Child 1 is shown only on unlocked buttons.
-        thisObject.transform.GetChild(1).gameObject.SetActive(isOpened);
+        transform.GetChild(1).gameObject.SetActive(isOpened);
         uTexture.mainTexture = isOpened ? menuLevelsManager.textureOpened : menuLevelsManager.textureClosed;
     }
 
@@ -37,7 +36,7 @@ public class LoadLevel : MonoBehaviour
     /// </summary>
     void LoadLevelOnScene()
     {
-        if (isLeveOpen == false)
+        if (isLevelOpen == false)
         {
             return;
         }
