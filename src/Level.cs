@@ -82,7 +82,7 @@ public class Level : MonoBehaviour
     {
         // Loading needs the spawn positions and points that the army Start methods set up, so this
         // waits for the static ready flag.
-        if (HumanoidArmy.ready == false || HumanoidArmy.ready == false)
+        if (HumanoidArmy.ready == false)
         {
             return;
         }
@@ -106,7 +106,7 @@ public class Level : MonoBehaviour
         }
         // -1 reassigns a formation point to every soldier except the player, which includes
         // reinforcements bought after the last level.
-        soldierArmy.GetComponent<SoldierArmy>().GivePoints(-1);
+        soldierArmy.GivePoints(-1);
 
         CreateRandomEnemies();
 
@@ -121,7 +121,6 @@ public class Level : MonoBehaviour
         goblinArmy.count = 0;
         goblinArmy.countDown = 0;
         int minHP = levelManager.enemyMaxHealth[0];
-        int minLevelHP = levelMinCount * minHP;
         
         if (boss_num > -1)
         {
@@ -155,7 +154,6 @@ public class Level : MonoBehaviour
                     {
                         goblinArmy.InitAllies(levelManager.enemiesPrefab[enemyInd], enemiesHP, enemiesHP / 50f, enemiesHP / 10);
                         levelHP -= enemiesHP;
-                        minLevelHP -= enemiesHP;
                         countEnemies++;
                     }
                 }
