@@ -49,7 +49,6 @@ public class HumanoidArmy : MonoBehaviour
     /// </summary>
     private void GetNormEnemyArmy()
     {
-        int tempValue;
         List<GameObject> keysList = new List<GameObject>(enemyArmy.allies.Keys);
         foreach (GameObject ally in keysList)
         {
@@ -58,8 +57,7 @@ public class HumanoidArmy : MonoBehaviour
                 enemyArmy.allies[ally] = 999;
             }
             else {
-                tempValue = ally.GetComponent<HumanoidController>().enemies.Count;
-                enemyArmy.allies[ally] = tempValue;
+                enemyArmy.allies[ally] = ally.GetComponent<HumanoidController>().enemies.Count;
             }
             
         }

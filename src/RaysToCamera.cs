@@ -8,7 +8,7 @@ public class RaysToCamera : MonoBehaviour
     int layerObjects, layerFloor;
 
     public Transform _camera;
-    Vector3 new_pos, newVec;
+    Vector3 new_pos;
 
     private void Awake()
     {
@@ -35,8 +35,7 @@ public class RaysToCamera : MonoBehaviour
 
         if (Physics.Raycast(shootRay, out shootHit, range, layerObjects))
         {
-            newVec = shootHit.point - (shootRay.direction * dist);
-            new_pos = newVec;
+            new_pos = shootHit.point - (shootRay.direction * dist);
         }
         else if (Physics.Raycast(shootRay, out shootHit, range, layerFloor))
         {
