@@ -122,7 +122,7 @@ public class LevelManager : MonoBehaviour
         currentLevel = transform.GetChild(numLevel).gameObject;
         currentLevel.SetActive(true);
         levelScript = currentLevel.GetComponent<Level>();
-        labelLevel.GetComponent<UILabel>().text = (++numLevel).ToString();
+        labelLevel.text = (++numLevel).ToString();
         yield return new WaitForSeconds(Time.timeScale);
     }
 
