@@ -9,7 +9,7 @@ public class GoblinArmy : HumanoidArmy
 public static GoblinArmy instance = null;
 
     // Start is called before the first frame update
-    new private void Start()
+    private void Start()
     {
 
         if (instance == null)
