@@ -29,7 +29,7 @@ public static class Scenes
         return made;
     }
 
-    /// <summary>One button a saved level: the last level has no save of its own.</summary>
+    /// <summary>One button per saved level: the last level has no save of its own.</summary>
     static void BuildMenu()
     {
         menu = Make("MenuLevels").AddComponent<MenuLevelsManager>();

@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
 
-/// <summary>The jobs of a whole game, played in the example's own scenes.</summary>
+/// <summary>A whole game, played in the example's own scenes.</summary>
 public class GameTests : SceneTest
 {
     public GameTests()
