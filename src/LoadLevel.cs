@@ -17,7 +17,7 @@ public class LoadLevel : MonoBehaviour
         // The same path format as SaveSystem.SaveLevel. A level is unlocked exactly when its save
         // file exists.
         string path = Application.persistentDataPath + "/level_" + levelNum + ".fun";
-        isLevelOpen = System.IO.File.Exists(path);
+        isLevelOpen = File.Exists(path);
         LevelButtonSettings(isLevelOpen);
     }
 

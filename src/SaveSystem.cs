@@ -28,7 +28,7 @@ public class SaveSystem : MonoBehaviour
     {
         string path = Application.persistentDataPath + "/privacy.fun";
         if (File.Exists(path) == false){
-            FileStream fs = System.IO.File.Create(path);
+            FileStream fs = File.Create(path);
             fs.Close();
         }
     }
@@ -36,7 +36,7 @@ public class SaveSystem : MonoBehaviour
     public static bool LoadPrivacy()
     {
         string path = Application.persistentDataPath + "/privacy.fun";
-        if (System.IO.File.Exists(path) == false)
+        if (File.Exists(path) == false)
         {
             return false;
         }

@@ -39,7 +39,7 @@ public static SoldierArmy instance = null;
         int i = 1,
             j = 0;
         while (needCount <= 0 && i <= count){
-            allies.Keys.ElementAt<GameObject>(i).GetComponent<SoldierController>().point = points[j];
+            allies.Keys.ElementAt(i).GetComponent<SoldierController>().point = points[j];
             i++;
             j++;
         }
