@@ -45,6 +45,7 @@ public static class Program
         SceneManager.LoadScene(0);
         Engine.Frame();
         MenuLevelsManager menu = Scenes.menu;
+        AudioSource click = menu.GetComponent<AudioSource>();
         LoadLevel clicked = null;
         for (int i = 0; i < menu.transform.childCount; i++)
         {
@@ -58,7 +59,7 @@ public static class Program
             Console.WriteLine("Level " + levelNum + " is not open: nothing happened");
             return false;
         }
-        Console.WriteLine("Click sound: " + menu.GetComponent<AudioSource>().isPlaying + "; continuing after level " + levelNum);
+        Console.WriteLine("Click sound: " + click.isPlaying + "; continuing after level " + levelNum);
         return true;
     }
 
